@@ -94,24 +94,26 @@ namespace PrivaLin
             {
                 if (IsUseThreadPool)
                 {
-                    // IsRun is read each pass; once the loop sees false the thread method returns,
-                    // so Resume after that does not restart the calls.
-                    while (IsRun )
+                    // IsRun is read each pass; the loop runs until Stop aborts the thread, so Resume
+                    // after Suspend restarts the calls.
+                    while (true)
                     {
                         // The loop does not wait for the queued callback, so with a period shorter
                         // than the callback's run time several calls can overlap.
-                        ThreadPool.QueueUserWorkItem(state => TimerCallBack(TimerCallBackParameters));
+                        if (IsRun)
+                            ThreadPool.QueueUserWorkItem(state => TimerCallBack(TimerCallBackParameters));
                         Thread.Sleep(Period);
                     }
                 }
                 else
                 {
-                    while (IsRun)
+                    while (true)
                     {
                         // Here the next call starts only after the callback returns plus Period,
                         // so the effective interval is run time plus Period; an exception from the
                         // callback ends the loop and the thread.
-                        TimerCallBack(TimerCallBackParameters);
+                        if (IsRun)
+                            TimerCallBack(TimerCallBackParameters);
                         Thread.Sleep(Period);
                     }
                 }
