@@ -101,7 +101,9 @@ namespace PrivaLin
                         // The loop does not wait for the queued callback, so with a period shorter
                         // than the callback's run time several calls can overlap.
                         if (IsRun)
+                        {
                             ThreadPool.QueueUserWorkItem(state => TimerCallBack(TimerCallBackParameters));
+                        }
                         Thread.Sleep(Period);
                     }
                 }
@@ -113,7 +115,9 @@ namespace PrivaLin
                         // so the effective interval is run time plus Period; an exception from the
                         // callback ends the loop and the thread.
                         if (IsRun)
+                        {
                             TimerCallBack(TimerCallBackParameters);
+                        }
                         Thread.Sleep(Period);
                     }
                 }
