@@ -47,7 +47,7 @@ namespace PrivaLin
         {
             // Worksheet names come back as TABLE_NAME values, usually ending with "$", and can be
             // passed to GetDataBySheet as they are.
-            DataTable dtTable = MyConnection.GetOleDbSchemaTable(System.Data.OleDb.OleDbSchemaGuid.Tables, null);
+            DataTable dtTable = MyConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null);
             List<string> sheets = new List<string>();
             if(dtTable != null)
             {
@@ -75,8 +75,7 @@ namespace PrivaLin
             xlsDataAdapter.Fill(myDataSet1);
             // Fill on an empty sheet still creates the table, so index 0 is present for a query
             // that succeeds.
-            DataTable excelTable = myDataSet1.Tables[0];
-            return excelTable;
+            return myDataSet1.Tables[0];
         }
 
         public void Dispose()
