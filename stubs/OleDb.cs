@@ -1,6 +1,7 @@
 // Stand-in for the Microsoft.ACE.OLEDB.12.0 provider, which exists only on Windows (Mono's OleDb
 // throws NotImplementedException). It holds only the members that ExcelUtility calls and reads the
 // workbook that Data Source names with ExcelDataReader; the first row of a sheet names its columns.
+using System.ComponentModel;
 using System.Data.Common;
 using System.IO;
 using ExcelDataReader;
@@ -40,16 +41,29 @@ namespace System.Data.OleDb
         }
     }
 
+    public class OleDbCommand : Component
+    {
+        internal readonly string CommandText;
+        internal readonly OleDbConnection Connection;
+
+        public OleDbCommand(string cmdText, OleDbConnection connection)
+        {
+            CommandText = cmdText;
+            Connection = connection;
+        }
+    }
+
     public class OleDbDataAdapter : DataAdapter
     {
         private readonly string sheet;
         private readonly OleDbConnection connection;
 
-        public OleDbDataAdapter(string selectCommandText, OleDbConnection selectConnection)
+        public OleDbDataAdapter(OleDbCommand selectCommand)
         {
+            string selectCommandText = selectCommand.CommandText;
             int start = selectCommandText.IndexOf('[') + 1;
             sheet = selectCommandText.Substring(start, selectCommandText.LastIndexOf(']') - start).TrimEnd('$');
-            connection = selectConnection;
+            connection = selectCommand.Connection;
         }
 
         public override int Fill(DataSet dataSet)

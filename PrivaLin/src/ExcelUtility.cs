@@ -69,13 +69,16 @@ namespace PrivaLin
             // Removing "]" keeps the name inside the bracketed identifier; a null name becomes
             // "[]".
             string selectStatement = string.Format("select * from [{0}]", (sheetName ?? string.Empty).Replace("]", string.Empty));
-            OleDbDataAdapter xlsDataAdapter = new OleDbDataAdapter(selectStatement, MyConnection);
-            xlsDataAdapter.TableMappings.Add("Table", "ExcelTable");
-            DataSet myDataSet1 = new DataSet();
-            xlsDataAdapter.Fill(myDataSet1);
-            // Fill on an empty sheet still creates the table, so index 0 is present for a query
-            // that succeeds.
-            return myDataSet1.Tables[0];
+            using (OleDbCommand xlsCommand = new OleDbCommand(selectStatement, MyConnection))
+            using (OleDbDataAdapter xlsDataAdapter = new OleDbDataAdapter(xlsCommand))
+            {
+                xlsDataAdapter.TableMappings.Add("Table", "ExcelTable");
+                DataSet myDataSet1 = new DataSet();
+                xlsDataAdapter.Fill(myDataSet1);
+                // Fill on an empty sheet still creates the table, so index 0 is present for a query
+                // that succeeds.
+                return myDataSet1.Tables[0];
+            }
         }
 
         public void Dispose()
